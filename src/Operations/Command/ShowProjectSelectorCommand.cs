@@ -6,7 +6,6 @@ using ProjectSelector = Microsoft.TeamFoundation.Client.TeamProjectPickerMode;
 using TFSChangeLog.DataAccess;
 using TFSChangeLog.ViewModel;
 using TFSChangeLog.DataModel;
-using TFSChangeLog.Resources;
 using System.Threading;
 using TFSChangeLog.Operations.Services;
 using System.Threading.Tasks;
