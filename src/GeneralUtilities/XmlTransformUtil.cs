@@ -58,7 +58,8 @@ namespace TFSChangeLog.GeneralUtilities
 
                 else if (samplesPath.StartsWith("file:/"))
                 {
-                    samplesPath = samplesPath.Substring(6);
+                    // Keeps the slash that roots the path.
+                    samplesPath = samplesPath.Substring(5);
                 }
 
             }
