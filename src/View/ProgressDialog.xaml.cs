@@ -1,0 +1,13 @@
+namespace TFSChangeLog.View
+{
+    /// <summary>
+    /// Interaction logic for ProgressDialog.xaml
+    /// </summary>
+    public partial class ProgressDialog
+    {
+        public ProgressDialog()
+        {
+            InitializeComponent();
+        }
+    }
+}
