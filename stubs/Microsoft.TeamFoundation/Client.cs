@@ -16,14 +16,8 @@ namespace Microsoft.TeamFoundation.Client
 
         public Uri Uri { get; }
 
-        /// <summary>Reads the collection file; throws when it is missing or no collection file.</summary>
-        public void EnsureAuthenticated()
-        {
-            XElement collection = XElement.Load(Uri.LocalPath);
-            if (collection.Name != "collection")
-                throw new InvalidOperationException(Uri + " is not a team project collection.");
-            Collection = collection;
-        }
+        /// <summary>Reads the collection file; throws when it can't.</summary>
+        public void EnsureAuthenticated() { Collection = XElement.Load(Uri.LocalPath); }
 
         public T GetService<T>() { return (T)(object)new VersionControlServer(Collection); }
 
