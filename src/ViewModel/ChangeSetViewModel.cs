@@ -9,16 +9,18 @@ namespace TFSChangeLog.ViewModel
     {
         protected ChangeSetViewModel(Changeset changeSet)
         {
-            ChangesetId = changeSet.ChangesetId;
-            Description = changeSet.ChangesetId + " - " + changeSet.Comment;
+            Changeset = changeSet;
         }
 
-        protected int ChangesetId { get; private set; }
+        /// <summary>
+        /// Kept so the generate services work on the change sets already loaded.
+        /// </summary>
+        public Changeset Changeset { get; private set; }
 
         /// <summary>
         /// The text the combo boxes show: the change set id and its comment.
         /// </summary>
-        public string Description { get; private set; }
+        public string Description { get { return Changeset.ChangesetId + " - " + Changeset.Comment; } }
 
         public bool IsSelected { get; set; }
     }
@@ -27,13 +29,13 @@ namespace TFSChangeLog.ViewModel
     {
         public FromChangeSetViewModel(Changeset changeSet) : base(changeSet) { }
 
-        public int FromChangesetID { get { return ChangesetId; } }
+        public int FromChangesetID { get { return Changeset.ChangesetId; } }
     }
 
     public class ToChangeSetViewModel : ChangeSetViewModel
     {
         public ToChangeSetViewModel(Changeset changeSet) : base(changeSet) { }
 
-        public int ToChangesetID { get { return ChangesetId; } }
+        public int ToChangesetID { get { return Changeset.ChangesetId; } }
     }
 }

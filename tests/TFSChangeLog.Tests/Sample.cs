@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -27,14 +28,15 @@ namespace TFSChangeLog.Tests
             return viewModel;
         }
 
-        /// <summary>The branch and change set range chosen as the window's combo boxes would.</summary>
+        /// <summary>The branch's change sets loaded and a range chosen, as the window's combo boxes would.</summary>
         public static MainWindowViewModel SelectRange(string branch, int from, int to)
         {
             MainWindowViewModel viewModel = Connect();
             var changeSets = ChangeSetDataAccess.GetChangesets(branch);
             viewModel.TFSProjectSelectedBranchName = branch;
+            viewModel.ToChangeSets = new ObservableCollection<ToChangeSetViewModel>(changeSets.Select(c => new ToChangeSetViewModel(c)));
             viewModel.SelectedFromChangeSet = new FromChangeSetViewModel(changeSets.Single(c => c.ChangesetId == from));
-            viewModel.SelectedToChangeSet = new ToChangeSetViewModel(changeSets.Single(c => c.ChangesetId == to));
+            viewModel.SelectedToChangeSet = viewModel.ToChangeSets.Single(c => c.ToChangesetID == to);
             return viewModel;
         }
     }

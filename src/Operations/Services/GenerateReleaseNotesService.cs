@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using Microsoft.TeamFoundation.VersionControl.Client;
-using TFSChangeLog.DataAccess;
 using TFSChangeLog.GeneralUtilities;
 using TFSChangeLog.ViewModel;
 
@@ -88,14 +87,14 @@ namespace TFSChangeLog.Operations.Services
 
         #region GetSelectedChangesets
         /// <summary>
-        /// The selected branch's change sets from the "Start From" to the "End To" change set, both
-        /// included, newest first.
+        /// The loaded change sets of the selected branch from the "Start From" to the "End To"
+        /// change set, both included, newest first.
         /// </summary>
         internal static List<Changeset> GetSelectedChangesets(MainWindowViewModel m_ViewModel)
         {
             int fromChangesetID = m_ViewModel.SelectedFromChangeSet.FromChangesetID;
             int toChangesetID = m_ViewModel.SelectedToChangeSet.ToChangesetID;
-            return ChangeSetDataAccess.GetChangesets(m_ViewModel.TFSProjectSelectedBranchName)
+            return m_ViewModel.ToChangeSets.Select(toChangeSet => toChangeSet.Changeset)
                 .Where(changeSet => changeSet.ChangesetId >= fromChangesetID && changeSet.ChangesetId <= toChangesetID)
                 .ToList();
         }
