@@ -36,9 +36,12 @@ namespace TFSChangeLog.GeneralUtilities
 
             Serializer resultAsHtml = new Serializer();
             // The HTML always goes to the configured HTML file name, whatever the XML path.
-            resultAsHtml.SetOutputWriter(new StreamWriter(TFSChangeLogStaticConfigs.TFSChangeLogHTMLFileName));
+            using (StreamWriter htmlWriter = new StreamWriter(TFSChangeLogStaticConfigs.TFSChangeLogHTMLFileName))
+            {
+                resultAsHtml.SetOutputWriter(htmlWriter);
 
-            transformer.Run(resultAsHtml);
+                transformer.Run(resultAsHtml);
+            }
 
         }
 

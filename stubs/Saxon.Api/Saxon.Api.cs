@@ -54,13 +54,10 @@ namespace Saxon.Api
 
         public XdmNode InitialContextNode { get; set; }
 
-        /// <summary>Writes the result and closes the serializer's writer, which the caller never closes.</summary>
+        /// <summary>Writes the result to the serializer's writer and leaves it open: the caller closes it.</summary>
         public void Run(Serializer destination)
         {
-            using (TextWriter writer = destination.Writer)
-            {
-                transform.Transform(InitialContextNode.Document, null, writer);
-            }
+            transform.Transform(InitialContextNode.Document, null, destination.Writer);
         }
     }
 

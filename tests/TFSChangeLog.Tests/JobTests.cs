@@ -52,6 +52,8 @@ namespace TFSChangeLog.Tests
         {
             MainWindowViewModel viewModel = Sample.SelectRange("$/Alpha/Main", 4, 6);
             GenerateReleaseNotesService.GenerateReleaseNotes(viewModel);
+            // Again, as a second press of the button: the first run must have closed the HTML file.
+            GenerateReleaseNotesService.GenerateReleaseNotes(viewModel);
 
             XElement notes = XElement.Load(TFSChangeLogStaticConfigs.TFSChangeLogXMLFileName);
             Assert.Equal(new[] { 6, 5, 4 }, notes.Elements("ChangeSet").Select(c => (int)c.Element("Id")));
