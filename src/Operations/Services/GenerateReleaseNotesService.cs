@@ -40,10 +40,15 @@ namespace TFSChangeLog.Operations.Services
             {
                 Parallel.ForEach(singleIterationList, options, (t) => work(m_ViewModel));
             }
-            catch (Exception)
+            catch (OperationCanceledException)
             {
-                // A cancellation and any failure both end with the cancellation message.
                 var action = new Action(m_ViewModel.progressDialogViewModel.ShowCancellationMessage);
+                Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, action);
+            }
+            catch (Exception ex)
+            {
+                // A failure is shown with its own message, so it is not taken for a cancellation.
+                var action = new Action(() => MessageBox.Show(ex.GetBaseException().Message, "Generate Error", MessageBoxButton.OK, MessageBoxImage.Error));
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, action);
             }
         }

@@ -41,11 +41,11 @@ namespace TFSChangeLog.Operations.Services
                 // dispatcher.
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, action);
             }
-            catch (Exception)//Got this is exception in real machine not in virtual machine.
+            catch (Exception ex)//Got this is exception in real machine not in virtual machine.
             {
-                // Any other exception is handled the same way as a cancellation: the user sees the
-                // cancellation message and the exception is not rethrown.
-                var action = new Action(m_ViewModel.progressDialogViewModel.ShowCancellationMessage);
+                // Any other exception is shown with its own message, so it is not taken for a
+                // cancellation.
+                var action = new Action(() => MessageBox.Show(ex.GetBaseException().Message, "ChangeSet List Error", MessageBoxButton.OK, MessageBoxImage.Error));
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, action);
             }
         }

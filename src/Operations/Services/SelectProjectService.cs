@@ -31,15 +31,15 @@ namespace TFSChangeLog.Operations.Services
             }
             catch (OperationCanceledException)
             {
-                // Cancellation and any other failure both end by showing the cancellation text,
-                // marshalled to the UI thread.
+                // Cancellation ends by showing the cancellation text, marshalled to the UI thread.
                 Action showDescription = viewModel.ShowCancellationMessage;
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, showDescription);
             }
-            catch (Exception )
+            catch (Exception ex)
             {
-                Action showDescription = viewModel.ShowCancellationMessage;
-                Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, showDescription);
+                // Any other failure is shown with its own message, so it is not taken for a cancel.
+                Action showError = () => MessageBox.Show(ex.GetBaseException().Message, "Branch List Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, showError);
             }
         }
 
