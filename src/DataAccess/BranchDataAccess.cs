@@ -52,7 +52,7 @@ namespace TFSChangeLog.DataAccess
 
             IEnumerable<BranchObject> IErbo =
                 from rbo in IEroot
-                where rbo.Properties.RootItem.Item.StartsWith(path)
+                where rbo.Properties.RootItem.Item.StartsWith(path + "/")
                 select rbo;
 
             foreach (var rbo in IErbo)
@@ -104,6 +104,13 @@ namespace TFSChangeLog.DataAccess
             // IsDeleted check after the query.
             for (int i = 0; i < itemIdentifiers.Count(); i++)
             {
+                try
+                {
+                    // Checked before each child's query, so a cancel also stops at leaf children.
+                    if (viewModel.TokenSource.Token.IsCancellationRequested) return branches;
+                }
+                catch { }
+
                 BranchObject cbo = (sourceControl.QueryBranchObjects(itemIdentifiers[i], RecursionType.None).FirstOrDefault());
                 if (cbo != null && cbo.Properties.RootItem.IsDeleted == false)
                 {
@@ -117,8 +124,8 @@ namespace TFSChangeLog.DataAccess
                         {
                             try
                             {
-                                // Cancellation is only checked while grandchildren are copied, and
-                                // returns the siblings gathered so far.
+                                // Cancellation while grandchildren are copied returns the siblings
+                                // gathered so far.
                                 if (viewModel.TokenSource.Token.IsCancellationRequested) return branches;
                             }
                             catch { }

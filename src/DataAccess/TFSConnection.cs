@@ -40,14 +40,15 @@ namespace TFSChangeLog.DataAccess
                 Uri url = new Uri(TFSServerName);
 
                 //Create TeamCollection Instance
-                tfs = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(url);
+                TfsTeamProjectCollection collection = TfsTeamProjectCollectionFactory.GetTeamProjectCollection(url);
 
                 //This code will trigger a authentication challenge if the server
                 //challenges the client and we don't have cached credentials.
-                tfs.EnsureAuthenticated();
+                collection.EnsureAuthenticated();
 
-                // The name and project are stored only after authentication succeeds, so a failed
-                // connect leaves the previous values in place.
+                // The connection, name and project are stored only after authentication succeeds,
+                // so a failed connect leaves the previous ones in place.
+                tfs = collection;
                 tfsServerName = TFSServerName;
                 selectedProjectName = SelectedProjectName;
             }
