@@ -24,15 +24,13 @@ namespace TFSChangeLog.DataAccess
         {
             ProgressDialogViewModel viewModel = m_ViewModel.progressDialogViewModel;
             string path = "$/" + TFSConnection.GetTFSSelectedProjectName();
-            string targetPath = null;
             Microsoft.TeamFoundation.Client.TfsTeamProjectCollection tfs = TFSConnection.GetTFSConnection();
 
             if (tfs != null)
             {
                 VersionControlServer sourceControl = tfs.GetService<VersionControlServer>();
 
-                targetPath = path;
-                return FindBranchHierarchy(sourceControl, targetPath, viewModel);
+                return FindBranchHierarchy(sourceControl, path, viewModel);
             }
             return null;
         }
@@ -59,7 +57,7 @@ namespace TFSChangeLog.DataAccess
             {
                 if (rbo != null && rbo.Properties.RootItem.IsDeleted == false)
                 {
-                    Branch rootBranch = new Branch() { Name = rbo.Properties.RootItem.Item.ToString() };
+                    Branch rootBranch = new Branch() { Name = rbo.Properties.RootItem.Item };
 
                     try
                     {
@@ -111,7 +109,7 @@ namespace TFSChangeLog.DataAccess
                 }
                 catch { }
 
-                BranchObject cbo = (sourceControl.QueryBranchObjects(itemIdentifiers[i], RecursionType.None).FirstOrDefault());
+                BranchObject cbo = sourceControl.QueryBranchObjects(itemIdentifiers[i], RecursionType.None).FirstOrDefault();
                 if (cbo != null && cbo.Properties.RootItem.IsDeleted == false)
                 {
                     Branch branch = new Branch() { Name = cbo.Properties.RootItem.Item };

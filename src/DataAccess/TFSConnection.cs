@@ -133,7 +133,7 @@ namespace TFSChangeLog.DataAccess
         public static TfsTeamProjectCollection GetTFSConnection()
         {
             // Returns null until a connect call has assigned the collection.
-            return tfs == null ? null : tfs;
+            return tfs;
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace TFSChangeLog.DataAccess
         /// </summary>
         public static string GetTFSServerURL()
         {
-            return tfsServerName == null ? null : tfsServerName;
+            return tfsServerName;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace TFSChangeLog.DataAccess
         /// </summary>
         public static string GetTFSSelectedProjectName()
         {
-            return selectedProjectName == null ? null : selectedProjectName;
+            return selectedProjectName;
         }
     }
 }
