@@ -14,13 +14,13 @@ namespace TFSChangeLog.DataAccess
         /// </summary>
         public static TeamFoundationIdentity GetAuthenticatedCurrentUserIdentity()
         {
-            TeamFoundationIdentity currentUserMembers = null;
+            TeamFoundationIdentity currentUserIdentity = null;
 
             TfsTeamProjectCollection tfs = TFSConnection.GetTFSConnection();
 
-            tfs.GetAuthenticatedIdentity(out currentUserMembers);
+            tfs.GetAuthenticatedIdentity(out currentUserIdentity);
 
-            return currentUserMembers;
+            return currentUserIdentity;
     }
 }
 }

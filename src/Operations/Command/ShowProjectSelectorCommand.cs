@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using System.Windows.Forms;
 using TeamProjectPicker = Microsoft.TeamFoundation.Client.TeamProjectPicker;
-using ProjectSelector = Microsoft.TeamFoundation.Client.TeamProjectPickerMode;
+using TeamProjectPickerMode = Microsoft.TeamFoundation.Client.TeamProjectPickerMode;
 using TFSChangeLog.DataAccess;
 using TFSChangeLog.ViewModel;
 using TFSChangeLog.DataModel;
@@ -31,7 +31,7 @@ namespace TFSChangeLog.Operations.Command
         private void OnShowProjectSelector(object context)
         {
             // Only one project can be picked, so SelectedProjects[0] is the sole selection.
-            using (TeamProjectPicker tpp = new TeamProjectPicker(ProjectSelector.SingleProject, false))
+            using (TeamProjectPicker tpp = new TeamProjectPicker(TeamProjectPickerMode.SingleProject, false))
             { 
 
                 DialogResult result = tpp.ShowDialog();
